@@ -1,0 +1,80 @@
+using System;
+using System.ComponentModel;
+using System.Windows.Forms;
+
+using Microsoft.Web.WebView2.Core;
+
+using Newtonsoft.Json;
+
+using Obsalin;
+
+using Sunny.UI;
+
+namespace Obsalin
+{
+	public partial class FrmDotpropertyComMy : FrmWithCallBack
+	{
+		// === Event Functions and Declaration
+
+		private void ContinueLastProcess()
+		{
+			BtnContinue.Visible = false;
+			if (Session.LastProcess == global::Module1.SERT("", 1792726678))
+			{
+				Category.Enabled = false;
+				LimitResults.Enabled = false;
+				SaveToList.Enabled = false;
+				BtnOtherOptions.Enabled = false;
+				BtnActions.Enabled = false;
+				Progres.Visible = true;
+				BtnExportToExcel.Visible = false;
+				Session.IsProcessing = true;
+				Session.IsStopScroll = true;
+				BtnProses.Text = BaseConfig<CT>.Current.Stop;
+				BtnProses.Enabled = true;
+				timerSaveSetting.Enabled = true;
+				timerSaveToDb.Enabled = true;
+				GetDetail();
+			}
+		}
+
+		private void InitBrowser()
+		{
+			if (!string.IsNullOrEmpty(Session.Cfg.FilterUrls))
+				Browser.InitFilterUrl(Session.Cfg.FilterUrls.Split(global::Module1.SERT("奢", 879253790), StringSplitOptions.None), CoreWebView2WebResourceContext.All);
+		}
+
+		private void StopProcess()
+		{
+			Session.IsStopScroll = true;
+			Session.IsProcessing = false; // 'Reset.
+
+			Category.Enabled = true;
+			LimitResults.Enabled = true;
+			SaveToList.Enabled = true;
+			BtnAddList.Enabled = true;
+			BtnRefreshList.Enabled = true;
+			BtnOtherOptions.Enabled = true;
+			BtnActions.Enabled = true;
+			BtnProses.Text = BaseConfig<CT>.Current.Start;
+			BtnProses.Enabled = true;
+			Progres.Visible = false;
+			BtnExportToExcel.Visible = Result.Datas.Count > 0;
+			timerSaveSetting.Enabled = false;
+			timerSaveToDb.Enabled = false;
+			Session.LastUpdate = DateTime.Now;
+			SaveSession(false);
+		}
+
+		private void IncrementProgress()
+		{
+			Progres.Value = Progres.Value + 1;
+		}
+
+		private void timerWaiting_Tick()
+		{
+			TimerWaiting.Stop();
+			Waiting.Visible = false;
+		}
+	}
+}

@@ -1,0 +1,97 @@
+using System.Diagnostics;
+
+namespace Obsalin
+{
+	/// <summary>
+	/// Property names follow the snake_case keys of the marketplace response, because
+	/// Newtonsoft.Json maps by property name; renaming one silently drops that value. Keys absent
+	/// from the response leave null, zero or false.
+	/// </summary>
+	public class OlxUserData
+	{
+        /// <summary>
+        /// Backing fields are hidden in the debugger so each value shows once, through its
+        /// property.
+        /// </summary>
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private string _about;
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private bool _anonymous;
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private bool _hasPhone;
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private int _id;
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private OlxUserImages[] _images;
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private bool _isBanned;
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private bool _isBusiness;
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private bool _isPhoneVisible;
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private string _lang;
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private object _locations;
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private string _name;
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private bool _nameProvided;
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private string _phone;
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private OlxShowroomAddress _showroomAddress;
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private string _verificationStatus;
+
+        public string about { get => _about; set => _about = value; }
+
+        public bool anonymous { get => _anonymous; set => _anonymous = value; }
+
+        public bool has_phone { get => _hasPhone; set => _hasPhone = value; }
+
+        /// <summary>
+        /// An id outside the Int32 range makes deserialization throw rather than truncate.
+        /// </summary>
+        public int id { get => _id; set => _id = value; }
+
+        public OlxUserImages[] images { get => _images; set => _images = value; }
+
+        public bool is_banned { get => _isBanned; set => _isBanned = value; }
+
+        public bool is_business { get => _isBusiness; set => _isBusiness = value; }
+
+        public bool is_phone_visible { get => _isPhoneVisible; set => _isPhoneVisible = value; }
+
+        public string lang { get => _lang; set => _lang = value; }
+
+        /// <summary>
+        /// Typed as object so any JSON shape is accepted; Newtonsoft.Json stores it as a JToken.
+        /// </summary>
+        public object locations { get => _locations; set => _locations = value; }
+
+        public string name { get => _name; set => _name = value; }
+
+        public bool name_provided { get => _nameProvided; set => _nameProvided = value; }
+
+        public string phone { get => _phone; set => _phone = value; }
+
+        public OlxShowroomAddress showroom_address { get => _showroomAddress; set => _showroomAddress = value; }
+
+        public string verification_status { get => _verificationStatus; set => _verificationStatus = value; }
+    }
+}
