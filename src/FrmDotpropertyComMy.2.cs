@@ -226,7 +226,7 @@ public partial class FrmDotpropertyComMy : FrmWithCallBack
             }
 
             step = 23;
-            StopScrape();
+            StopProcess();
             timerSaveSetting.Enabled = false;
             Session.LastProcess = SERT("", 2099967639);
             Session.LastUpdate = DateTime.Now;

@@ -10,10 +10,26 @@ using Obsalin;
 
 using Sunny.UI;
 
+using WebView2.DevTools.Dom;
+
 namespace Obsalin
 {
 	public partial class FrmDotpropertyComMy : FrmWithCallBack
 	{
+		public FrmDotpropertyComMy(Form frmMenu, string account) : base(frmMenu, account, "DotpropertyComMy")
+		{
+			InitializeComponent();
+			Browser = new Browser(WebView);
+			Load += FrmDotpropertyComMy_Load;
+		}
+
+		private async void FrmDotpropertyComMy_Load(object sender, EventArgs e)
+		{
+			await Browser.WebView.EnsureCoreWebView2Async();
+			Driver = await Browser.WebView.CoreWebView2.CreateDevToolsContextAsync();
+			InitBrowser();
+		}
+
 		// === Event Functions and Declaration
 
 		private void ContinueLastProcess()
@@ -34,7 +50,7 @@ namespace Obsalin
 				BtnProses.Enabled = true;
 				timerSaveSetting.Enabled = true;
 				timerSaveToDb.Enabled = true;
-				GetDetail();
+				StartScrape();
 			}
 		}
 
@@ -69,6 +85,13 @@ namespace Obsalin
 		private void IncrementProgress()
 		{
 			Progres.Value = Progres.Value + 1;
+		}
+
+		private void ShowWaiting(int seconds)
+		{
+			Waiting.Visible = true;
+			TimerWaiting.Interval = seconds * 1000;
+			TimerWaiting.Start();
 		}
 
 		private void timerWaiting_Tick()
