@@ -194,7 +194,7 @@ public partial class FrmDotpropertyComMy : FrmWithCallBack
                                     "ע0123456ðþý/%4n7݅ܦܵܚܒܘܘ܅܆ܘܕܕܑ܆܀܋ܖܘ ", 158322024),
                                     mapElement
                                 );
-                                lead.Longitude = StringHelper.GetBetween(location, SERT("诳诿诮证", 608799646), SERT("Ǐ", 19726736))
+                                lead.Latitude = StringHelper.GetBetween(location, SERT("诳诿诮证", 608799646), SERT("Ǐ", 19726736))
                                     .Trim();
                                 lead.Longitude = StringHelper.GetBetween(location, SERT("禯", 1920367088), SERT("\uE5A6\uE5E2\uE5F8\uE5EF", 989128072)).Trim();
                                 lead.Location = location;

@@ -35,6 +35,9 @@ namespace Obsalin
 			timerSaveToDb = new Timer(components);
 			LogBox = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical, Dock = DockStyle.Bottom, Height = 120 };
 			BtnProses.Text = CT.Current.Start;
+			BtnProses.Click += BtnProses_Click;
+			BtnContinue.Click += (s, e) => ContinueLastProcess();
+			TimerWaiting.Tick += (s, e) => timerWaiting_Tick();
 			var panel = new FlowLayoutPanel { Dock = DockStyle.Left, Width = 200, FlowDirection = FlowDirection.TopDown };
 			panel.Controls.AddRange(new Control[] { Category, LimitResults, SaveToList, BtnProses, BtnContinue, BtnOtherOptions, BtnActions, BtnAddList, BtnRefreshList, BtnExportToExcel, Progres, Waiting });
 			Controls.Add(WebView);

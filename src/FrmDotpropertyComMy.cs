@@ -20,7 +20,9 @@ namespace Obsalin
 		{
 			InitializeComponent();
 			Browser = new Browser(WebView);
+			BtnContinue.Visible = Session.Targets.Count > 0;
 			Load += FrmDotpropertyComMy_Load;
+			FormClosing += (s, e) => { if (Session.IsProcessing) StopProcess(); };
 		}
 
 		private async void FrmDotpropertyComMy_Load(object sender, EventArgs e)
@@ -36,22 +38,37 @@ namespace Obsalin
 		{
 			BtnContinue.Visible = false;
 			if (Session.LastProcess == global::Module1.SERT("", 1792726678))
+				StartProcess();
+		}
+
+		private void StartProcess()
+		{
+			Category.Enabled = false;
+			LimitResults.Enabled = false;
+			SaveToList.Enabled = false;
+			BtnOtherOptions.Enabled = false;
+			BtnActions.Enabled = false;
+			Progres.Visible = true;
+			BtnExportToExcel.Visible = false;
+			Session.IsProcessing = true;
+			Session.IsStopScroll = true;
+			BtnProses.Text = BaseConfig<CT>.Current.Stop;
+			BtnProses.Enabled = true;
+			timerSaveSetting.Enabled = true;
+			timerSaveToDb.Enabled = true;
+			StartScrape();
+		}
+
+		private void BtnProses_Click(object sender, EventArgs e)
+		{
+			if (Session.IsProcessing)
 			{
-				Category.Enabled = false;
-				LimitResults.Enabled = false;
-				SaveToList.Enabled = false;
-				BtnOtherOptions.Enabled = false;
-				BtnActions.Enabled = false;
-				Progres.Visible = true;
-				BtnExportToExcel.Visible = false;
-				Session.IsProcessing = true;
-				Session.IsStopScroll = true;
-				BtnProses.Text = BaseConfig<CT>.Current.Stop;
-				BtnProses.Enabled = true;
-				timerSaveSetting.Enabled = true;
-				timerSaveToDb.Enabled = true;
-				StartScrape();
+				StopProcess();
+				return;
 			}
+			Session.Category = Category.Text;
+			BtnContinue.Visible = false;
+			StartProcess();
 		}
 
 		private void InitBrowser()

@@ -28,7 +28,11 @@ namespace Obsalin
             FrmMenu = frmMenu;
             Account = account;
             ToolName = toolName;
-            Session = new AppSession(toolName, account, new AppSettings());
+            Session = File.Exists(SessionFile)
+                ? JsonConvert.DeserializeObject<AppSession>(File.ReadAllText(SessionFile))
+                : new AppSession(toolName, account, new AppSettings());
+            Result.Datas = Session.Results;
+            Logs = Session.Logs;
         }
 
         public Form FrmMenu { get; }
