@@ -40,7 +40,7 @@ namespace Obsalin
         public string ToolName { get; }
         public AppSession Session { get; protected set; }
         public ScrapeResult Result { get; } = new ScrapeResult();
-        public List<Log> Logs { get; protected set; } = new List<Log>();
+        public List<Log> Logs { get; protected set; }
         public Browser Browser { get; protected set; }
         public WebView2DevToolsContext Driver { get; protected set; }
 
