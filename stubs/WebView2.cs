@@ -105,7 +105,9 @@ namespace Microsoft.Web.WebView2.Core
             {
                 args.IsSuccess = false;
             }
-            Raise(() => NavigationCompleted?.Invoke(this, args));
+            // Raised on the thread that made the control, as WebView2 does.
+            if (context == null) NavigationCompleted?.Invoke(this, args);
+            else context.Post(_ => NavigationCompleted?.Invoke(this, args), null);
         }
 
         // The uri may hold * for any run of characters, as in WebView2.
@@ -118,7 +120,7 @@ namespace Microsoft.Web.WebView2.Core
             if (filters.Any(f => f.IsMatch(request.Url)))
             {
                 var args = new CoreWebView2WebResourceRequestedEventArgs { Request = new CoreWebView2WebResourceRequest { Uri = request.Url } };
-                WebResourceRequested?.Invoke(this, args);
+                WebResourceRequested?.Invoke(this, args); // on Chromium's thread, so no request waits on the window
                 response = args.Response;
             }
             if (response == null)
@@ -129,14 +131,6 @@ namespace Microsoft.Web.WebView2.Core
             var body = new MemoryStream();
             response.Content?.CopyTo(body);
             _ = request.RespondAsync(new ResponseData { Status = (System.Net.HttpStatusCode)response.StatusCode, BodyData = body.ToArray() });
-        }
-
-        // NavigationCompleted comes on the thread that made the control, as WebView2 raises it;
-        // WebResourceRequested comes on Chromium's thread, so that no request waits on the window.
-        private void Raise(Action action)
-        {
-            if (context == null) action();
-            else context.Post(_ => action(), null);
         }
     }
 }
