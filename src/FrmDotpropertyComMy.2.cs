@@ -28,7 +28,7 @@ public partial class FrmDotpropertyComMy : FrmWithCallBack
             step = 1;
             var index = 0;
             var total = Session.Targets.Count;
-            Invoke(new Action(() => Progres.Maximum = total));
+            Invoke(new Action(() => { Progres.Value = 0; Progres.Maximum = total; }));
             step = 2;
             var targets = Session.Targets.ToList();
             foreach (var target in targets)
@@ -207,9 +207,6 @@ public partial class FrmDotpropertyComMy : FrmWithCallBack
                             SaveSession(false);
                             ((dynamic)FrmMenu).SetAccountCount(Account, Result.Datas.Count.ToString());
 
-                            step = 20;
-                            Invoke(new Action(() => Progres.Value += 1));
-
                             // 调试
                             step = 21;
                             if (Session.IsDebug) AddLog(JsonConvert.SerializeObject(lead), SERT("⟷⟋⟞⟞⟇⟏⟃⟏⟋", 251067262), true);
@@ -218,6 +215,9 @@ public partial class FrmDotpropertyComMy : FrmWithCallBack
                         }
                     }
                 }
+
+                step = 20;
+                Invoke(new Action(() => Progres.Value += 1));
 
                 step = 22;
                 var seconds = new RandomGenerator().RandomNumber(Session.Cfg.IntervalDetailMin, Session.Cfg.IntervalDetailMax);

@@ -121,6 +121,9 @@ namespace Obsalin.Tests
             Pump(() => false, 3); // time enough for the run to reach the second target
             Assert.Equal("second", frm.Session.Targets.Single().Name);
             Assert.Equal("second", Saved().Targets.Single().Name);
+            frm.BtnProses.PerformClick(); // the progress kept from the stopped run must not end the next
+            Assert.True(Pump(() => !frm.Session.IsProcessing, 60));
+            Assert.Empty(Saved().Targets);
             Close(frm);
         }
 
