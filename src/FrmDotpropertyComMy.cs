@@ -6,8 +6,6 @@ using Microsoft.Web.WebView2.Core;
 
 using Newtonsoft.Json;
 
-using Obsalin;
-
 using Sunny.UI;
 
 using WebView2.DevTools.Dom;
@@ -37,7 +35,7 @@ namespace Obsalin
 		private void ContinueLastProcess()
 		{
 			BtnContinue.Visible = false;
-			if (Session.LastProcess == global::Module1.SERT("", 1792726678))
+			if (Session.LastProcess == Module1.SERT("", 1792726678))
 				StartProcess();
 		}
 
@@ -52,7 +50,7 @@ namespace Obsalin
 			BtnExportToExcel.Visible = false;
 			Session.IsProcessing = true;
 			Session.IsStopScroll = true;
-			BtnProses.Text = BaseConfig<CT>.Current.Stop;
+			BtnProses.Text = CT.Current.Stop;
 			BtnProses.Enabled = true;
 			timerSaveSetting.Enabled = true;
 			timerSaveToDb.Enabled = true;
@@ -74,7 +72,7 @@ namespace Obsalin
 		private void InitBrowser()
 		{
 			if (!string.IsNullOrEmpty(Session.Cfg.FilterUrls))
-				Browser.InitFilterUrl(Session.Cfg.FilterUrls.Split(global::Module1.SERT("奢", 879253790), StringSplitOptions.None), CoreWebView2WebResourceContext.All);
+				Browser.InitFilterUrl(Session.Cfg.FilterUrls.Split(Module1.SERT("奢", 879253790), StringSplitOptions.None), CoreWebView2WebResourceContext.All);
 		}
 
 		private void StopProcess()
@@ -89,7 +87,7 @@ namespace Obsalin
 			BtnRefreshList.Enabled = true;
 			BtnOtherOptions.Enabled = true;
 			BtnActions.Enabled = true;
-			BtnProses.Text = BaseConfig<CT>.Current.Start;
+			BtnProses.Text = CT.Current.Start;
 			BtnProses.Enabled = true;
 			Progres.Visible = false;
 			BtnExportToExcel.Visible = Result.Datas.Count > 0;
