@@ -236,9 +236,7 @@ public partial class FrmDotpropertyComMy : FrmWithCallBack
             var i = 0;
             while (i < timeout / 100)
             {
-                var pending = Enumerable.Count(
-                    Result.Datas.Where(x => x.Progres < 2)
-                );
+                var pending = Result.Datas.Count(x => x.Progres < 2);
                 if (pending == 0) break;
                 await Task.Delay(100);
                 i += 1;
